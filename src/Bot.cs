@@ -180,7 +180,7 @@ public class Bot : MonoBehaviour
         switch (Stats.instance.gameState)
         {
             case GameStates.Playing:
-            case GameStates.Pause:
+            case GameStates.Paused:
                 break;
             default:
                 return;

@@ -34,7 +34,7 @@ public class Emmiter : BotTarget
 		if(other.tag == "Player" && pickUpCD <= 0f)
 		{
             Player.instance.emmiters++;
-            SoundManager.PlaySound(global.GetSound("Entity/Sounds/EmiterPickUp"), transform.position, 0.6f, 0.8f);
+            SoundManager.PlaySound(global.GetSound("Entity/Sounds/EmmiterPickUp"), transform.position, 0.6f, 0.8f);
 
             DestroyEmmiter();
 		}

@@ -27,14 +27,12 @@ public class PlayerAnimator : MonoBehaviour
     {
         animator = GetComponent<Animator>();
 
-        // Expects the hand Animator on the first child of the player's hand camera.
-        animatorHand = Player.instance.CamHand.transform.GetChild(0).GetComponent<Animator>();
-
     }
 
     protected virtual void Start()
     {
-
+        // Expects the hand Animator on the first child of the player's hand camera.
+        animatorHand = Player.instance.CamHand.transform.GetChild(0).GetComponent<Animator>();
     }
 
     protected virtual void Update()
@@ -101,16 +99,7 @@ public class PlayerAnimator : MonoBehaviour
         {
             if ( currAnim != name )
             {
-                // On leaving Idle, currAnim is not set to name here, so the cross-fade replays the
-                // current state.
-                if (currAnim == EntityAnim.Idle)
-                {
-                    CheckAnimation();
-                }
-                else
-                {
-                    currAnim = name;
-                }
+                currAnim = name;
 
                 animator.CrossFade( currAnim.ToString(), crossFade );
             }

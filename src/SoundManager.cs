@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class SoundManager : MonoBehaviour
 {
-	public static AudioClip errorSound;
+	public static AudioClip errorSound => SoundsBuffer["error"].clip;
 
 	/// <summary>
 	/// Filled when the class is first used, preloading the "error" clip at volume 1.

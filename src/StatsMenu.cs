@@ -19,6 +19,7 @@ public class StatsMenu : Stats
 	protected override void Start()
 	{
 		AwakeReqiered();
+		StartRequired();
 
 		instance = this;
 		gameState = GameStates.Menu;

@@ -47,7 +47,7 @@ public class global : MonoBehaviour
     }
     public static void WarningLoad(string name = "")
     {
-        if (debugAI)
+        if (debugLoad)
             UnityEngine.Debug.LogWarning("Warning (Load): " + name);
     }
     public static void ErrorPrefab(string name = "")
@@ -77,7 +77,7 @@ public class global : MonoBehaviour
     }
     public static void ErrorLoad(string name = "")
     {
-        if (debugAI)
+        if (debugLoad)
             Debug.LogError("Error (Load): " + name + " !");
     }
 
@@ -247,7 +247,7 @@ public class global : MonoBehaviour
         };
 
 
-        WarningSound(path);
+        WarningMaterial(path);
         return null;
     }
     public static Material GetMaterialRaw(string path)
@@ -255,7 +255,7 @@ public class global : MonoBehaviour
         Material material = Resources.Load<Material>(path);
         if (material == null)
         {
-            WarningSound(path);
+            WarningMaterial(path);
             return null;
         };
 
