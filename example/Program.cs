@@ -18,7 +18,9 @@ public static class Host
 		Engine.Reset();
 		Scenes.Register();
 		Application.quitRequested = false;
+		Input.Set(new KeyCode[0]);
 		SceneManager.LoadScene(scene);
+		Engine.Step();
 		Engine.Step();
 	}
 

@@ -33,7 +33,7 @@ namespace UnityEngine
 		/// <summary>Destroys every object but the prefabs and forgets what was pending.</summary>
 		public static void Reset()
 		{
-			foreach (var go in Objects.Where(o => o.transform.parent == null && !o.asset)) DestroyNow(go);
+			foreach (var go in Objects.Where(o => o.transform.parentT is null && !o.asset)) DestroyNow(go);
 			coroutines.Clear();
 			destroys.Clear();
 			pendingLoad = null;
@@ -62,7 +62,7 @@ namespace UnityEngine
 			{
 				var op = pendingLoad;
 				pendingLoad = null;
-				foreach (var go in Objects.Where(o => o.transform.parent == null && !o.keep)) DestroyNow(go);
+				foreach (var go in Objects.Where(o => o.transform.parentT is null && !o.keep)) DestroyNow(go);
 				scene = pendingScene;
 				Build(() => { scenes[pendingScene](); return 0; });
 				op.isDone = true;
@@ -174,7 +174,7 @@ namespace UnityEngine
 				c.transform.localPosition = o.transform.localPosition;
 				c.transform.localRotation = o.transform.localRotation;
 				c.transform.localScale = o.transform.localScale;
-				if (p != null) { c.transform.parentT = p; p.children.Add(c.transform); }
+				if (p is not null) { c.transform.parentT = p; p.children.Add(c.transform); }
 				foreach (var comp in o.components.Where(x => !(x is Transform) && !x.destroyed))
 					map[comp] = Add(c, (Component)Activator.CreateInstance(comp.GetType(), true));
 				foreach (Transform child in o.transform) Copy(child.gameObject, c.transform);
@@ -193,7 +193,7 @@ namespace UnityEngine
 			for (Type t = from.GetType(); t != typeof(Object); t = t.BaseType)
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute))) continue;
+					if (f.IsInitOnly || f.Attributes.HasFlag(FieldAttributes.NotSerialized)) continue;
 					if (t.Assembly != typeof(Object).Assembly && !f.IsPublic && !f.IsDefined(typeof(SerializeField))) continue;
 					if (TryCopy(f.GetValue(from), f.FieldType, map, out var value)) f.SetValue(to, value);
 				}
@@ -221,11 +221,12 @@ namespace UnityEngine
 		{
 			if (!obj) return;
 			var go = obj as GameObject;
-			var doomed = go != null ? Tree(go).ToList() : new List<Component> { (Component)obj };
+			bool whole = go is not null;
+			var doomed = whole ? Tree(go).ToList() : new List<Component> { (Component)obj };
 			foreach (var c in doomed.OfType<Behaviour>()) Toggle(c, false);
 			foreach (var c in doomed.Where(c => c.awoken && !c.destroyed)) Send(c, "OnDestroy");
-			foreach (var c in doomed) { c.destroyed = true; c.go.components.Remove(c); c.gameObject.destroyed |= go != null; }
-			if (go != null) go.transform.parentT?.children.Remove(go.transform);
+			foreach (var c in doomed) { c.destroyed = true; c.go.components.Remove(c); c.go.destroyed |= whole; }
+			if (whole) go.transform.parentT?.children.Remove(go.transform);
 		}
 
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)

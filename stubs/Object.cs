@@ -42,7 +42,7 @@ namespace UnityEngine
 		public bool activeSelf { get; internal set; } = true;
 		public Transform transform { get; }
 		public GameObject gameObject => this;
-		public bool activeInHierarchy => !destroyed && activeSelf && !asset && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+		public bool activeInHierarchy => !destroyed && activeSelf && !asset && (transform.parentT is null || transform.parentT.gameObject.activeInHierarchy);
 
 		public GameObject(string name = "New Game Object")
 		{
@@ -110,7 +110,7 @@ namespace UnityEngine
 			{
 				if (on == value) return;
 				on = value;
-				if (go != null && awoken && go.activeInHierarchy) Engine.Toggle(this, value);
+				if (go is not null && awoken && go.activeInHierarchy) Engine.Toggle(this, value);
 			}
 		}
 		internal virtual void Toggled(bool on) { }
@@ -155,26 +155,26 @@ namespace UnityEngine
 				value?.children.Add(this);
 				position = pos;
 				rotation = rot;
-				Vector3 ps = value == null ? Vector3.one : value.lossyScale;
+				Vector3 ps = value is null ? Vector3.one : value.lossyScale;
 				localScale = new Vector3(scale.x / ps.x, scale.y / ps.y, scale.z / ps.z);
 			}
 		}
-		public Transform root => parentT == null ? this : parentT.root;
+		public Transform root => parentT is null ? this : parentT.root;
 		public int childCount => children.Count;
 		public Transform GetChild(int index) => children[index];
 		public Transform Find(string n) => children.FirstOrDefault(c => c.name == n);
 		public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
-		public Vector3 lossyScale => parentT == null ? localScale : Vector3.Scale(parentT.lossyScale, localScale);
+		public Vector3 lossyScale => parentT is null ? localScale : Vector3.Scale(parentT.lossyScale, localScale);
 		public Vector3 position
 		{
-			get => parentT == null ? localPosition : parentT.TransformPoint(localPosition);
-			set => localPosition = parentT == null ? value : parentT.InverseTransformPoint(value);
+			get => parentT is null ? localPosition : parentT.TransformPoint(localPosition);
+			set => localPosition = parentT is null ? value : parentT.InverseTransformPoint(value);
 		}
 		public Quaternion rotation
 		{
-			get => parentT == null ? localRotation : parentT.rotation * localRotation;
-			set => localRotation = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value;
+			get => parentT is null ? localRotation : parentT.rotation * localRotation;
+			set => localRotation = parentT is null ? value : Quaternion.Inverse(parentT.rotation) * value;
 		}
 		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 		public Vector3 forward => rotation * Vector3.forward;
