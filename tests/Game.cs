@@ -27,6 +27,9 @@ static class Game
 		Assert.DoesNotContain("[Exception]", Log.ToString());
 	}
 
+	public static Player P => Player.instance;
+	public static PlayerController C => PlayerController.instance;
+
 	public static GameObject Find(string name) => Engine.Objects.FirstOrDefault(o => o.name == name && o.activeInHierarchy);
 	public static int Count(string name) => Engine.Objects.Count(o => o.name == name && o.activeInHierarchy);
 }
