@@ -24,7 +24,7 @@ static class Game
 	public static void Run(params string[] lines)
 	{
 		foreach (var line in lines) Host.Run(line);
-		Assert.DoesNotContain("[Exception]", Log.ToString());
+		var log = Log.ToString(); int at = log.IndexOf("[Exception]"); Assert.True(at < 0, at < 0 ? "" : log.Substring(at, System.Math.Min(900, log.Length - at)));
 	}
 
 	public static Player P => Player.instance;
