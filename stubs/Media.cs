@@ -122,7 +122,6 @@ namespace UnityEngine.AI
 	public struct NavMeshHit
 	{
 		public Vector3 position;
-		public bool hit;
 	}
 
 	public class NavMeshPath
@@ -142,7 +141,7 @@ namespace UnityEngine.AI
 				if (top.min.x <= sourcePosition.x && sourcePosition.x <= top.max.x && top.min.z <= sourcePosition.z && sourcePosition.z <= top.max.z
 					&& Mathf.Abs(sourcePosition.y - top.max.y) <= maxDistance)
 				{
-					hit = new NavMeshHit { position = new Vector3(sourcePosition.x, top.max.y, sourcePosition.z), hit = true };
+					hit = new NavMeshHit { position = new Vector3(sourcePosition.x, top.max.y, sourcePosition.z) };
 					return true;
 				}
 			return false;

@@ -68,7 +68,7 @@ namespace UnityEngine
 
 		public void AddForce(Vector3 f) => force += f;
 
-		internal void Step(float dt, List<(Collider collider, Bounds bounds)> statics)
+		internal void Step(float dt, List<Collider> own, List<(Collider collider, Bounds bounds)> statics)
 		{
 			if (isKinematic || !gameObject.activeInHierarchy) { force = Vector3.zero; return; }
 			linearVelocity += dt * (force / mass + (useGravity ? Physics.gravity : Vector3.zero));
@@ -79,10 +79,10 @@ namespace UnityEngine
 				transform.rotation = Quaternion.Euler(Mathf.Rad2Deg * dt * angularVelocity) * transform.rotation;
 				angularVelocity *= 1 / (1 + angularDamping * dt);
 			}
-			foreach (var own in Engine.Live<Collider>().Where(c => !c.isTrigger && c.gameObject.activeInHierarchy && c.attachedRigidbody == this).ToList())
+			foreach (var solid in own)
 				foreach (var other in statics)
 				{
-					Bounds b = own.bounds;
+					Bounds b = solid.bounds;
 					if (!Physics.Overlap(b, other.bounds)) continue;
 					// Out along the axis of least depth, and the velocity into the collider is lost.
 					int axis = 0;
@@ -122,7 +122,8 @@ namespace UnityEngine
 		{
 			var all = Live(AllLayers).Select(c => (collider: c, bounds: c.bounds, body: c.attachedRigidbody)).ToList();
 			var statics = all.Where(c => !c.collider.isTrigger && c.body == null).Select(c => (c.collider, c.bounds)).ToList();
-			foreach (var rb in Engine.Live<Rigidbody>().ToList()) rb.Step(Time.fixedDeltaTime, statics);
+			foreach (var rb in Engine.Live<Rigidbody>().ToList())
+				rb.Step(Time.fixedDeltaTime, all.Where(c => c.body == rb && !c.collider.isTrigger).Select(c => c.collider).ToList(), statics);
 
 			all = all.Select(c => (c.collider, c.collider.bounds, c.body)).ToList();
 			var now = new HashSet<(Collider, Collider)>();
