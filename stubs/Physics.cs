@@ -44,7 +44,7 @@ namespace UnityEngine
 		internal override bool Overlaps(Bounds b)
 		{
 			Bounds own = bounds;
-			return Vector3.Distance(Vector3.Min(Vector3.Max(own.center, b.min), b.max), own.center) < own.extents.x;
+			return Vector3.Distance(Physics.Closest(own.center, b), own.center) < own.extents.x;
 		}
 	}
 
@@ -114,6 +114,8 @@ namespace UnityEngine
 
 		internal static void Clear() => touching.Clear();
 
+		internal static Vector3 Closest(Vector3 point, Bounds b) => Vector3.Min(Vector3.Max(point, b.min), b.max);
+
 		static List<Collider> Live(int mask) =>
 			Engine.Live<Collider>().Where(c => c.gameObject.activeInHierarchy && (mask & (1 << c.gameObject.layer)) != 0).ToList();
 
@@ -166,8 +168,7 @@ namespace UnityEngine
 				}
 				if (axis < 0 || enter > exit || enter > nearest) continue;
 				nearest = enter;
-				Vector3 normal = Vector3.zero;
-				normal = new Vector3(axis == 0 ? -Math.Sign(ray.direction.x) : 0, axis == 1 ? -Math.Sign(ray.direction.y) : 0, axis == 2 ? -Math.Sign(ray.direction.z) : 0);
+				var normal = new Vector3(axis == 0 ? -Math.Sign(ray.direction.x) : 0, axis == 1 ? -Math.Sign(ray.direction.y) : 0, axis == 2 ? -Math.Sign(ray.direction.z) : 0);
 				hit = new RaycastHit { point = ray.origin + enter * ray.direction, normal = normal, distance = enter, collider = c };
 			}
 			return hit.collider != null;
@@ -188,7 +189,7 @@ namespace UnityEngine
 		}
 
 		public static int OverlapSphereNonAlloc(Vector3 position, float radius, Collider[] results, int layerMask = AllLayers) =>
-			Fill(results, Live(layerMask).Where(c => Vector3.Distance(Vector3.Min(Vector3.Max(position, c.bounds.min), c.bounds.max), position) < radius), c => c);
+			Fill(results, Live(layerMask).Where(c => Vector3.Distance(Closest(position, c.bounds), position) < radius), c => c);
 
 		public static int OverlapBoxNonAlloc(Vector3 center, Vector3 halfExtents, Collider[] results, Quaternion orientation, int layerMask = AllLayers) =>
 			Fill(results, Live(layerMask).Where(c => c.Overlaps(new Bounds(center, 2 * halfExtents))), c => c);
@@ -199,11 +200,10 @@ namespace UnityEngine
 			Vector3 r = radius * Vector3.one, step = maxDistance * direction.normalized;
 			var swept = new Bounds { min = Vector3.Min(Vector3.Min(a, b), Vector3.Min(a, b) + step) - r, max = Vector3.Max(Vector3.Max(a, b), Vector3.Max(a, b) + step) + r };
 			var start = new Bounds { min = Vector3.Min(a, b) - r, max = Vector3.Max(a, b) + r };
-			return Fill(results, Live(layerMask).Where(c => c.Overlaps(swept)), c => new RaycastHit
+			return Fill(results, Live(layerMask).Where(c => c.Overlaps(swept)), c =>
 			{
-				collider = c,
-				point = Vector3.Min(Vector3.Max(a, c.bounds.min), c.bounds.max),
-				distance = c.Overlaps(start) ? 0 : Vector3.Distance(Vector3.Min(Vector3.Max(a, c.bounds.min), c.bounds.max), a) - radius,
+				Vector3 point = Closest(a, c.bounds);
+				return new RaycastHit { collider = c, point = point, distance = c.Overlaps(start) ? 0 : Vector3.Distance(point, a) - radius };
 			});
 		}
 
