@@ -191,12 +191,16 @@ public class PlayerTests
 	{
 		Start(1);
 		var first = P;
-		Run("1 Escape", "click Restart", "1");
+		Run("1 Escape", "click Exit");
+		Assert.True(Scenes.exit.activeInHierarchy);
+		Run("click No");
+		Assert.False(Scenes.exit.activeSelf);
+		Run("click Restart", "1");
 		Assert.Equal(1, Engine.scene);
 		Assert.NotSame(first, P);
 		Assert.Equal(GameStates.Playing, StatsMain.instance.gameState);
-		Run("1 Escape", "click Exit");
-		Assert.True(Scenes.exit.activeSelf);
+		Run("1 R", "30", "click Exit");
+		Assert.True(Scenes.end.activeSelf && Scenes.exit.activeInHierarchy);
 		Run("click No");
 		Assert.False(Scenes.exit.activeSelf);
 		Run("click Exit", "click Yes", "60");
