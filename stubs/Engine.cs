@@ -290,7 +290,7 @@ namespace UnityEngine
 		public static float GetAxis(string axis) => axis == "Mouse X" ? mouseX : axis == "Mouse Y" ? mouseY : 0;
 	}
 
-	public enum CursorLockMode { None, Locked, Confined }
+	public enum CursorLockMode { None, Locked }
 
 	public static class Cursor
 	{
@@ -335,7 +335,6 @@ namespace UnityEngine
 		public static void SetInt(string key, int value) => Data[key] = value.ToString(CultureInfo.InvariantCulture);
 		public static void SetFloat(string key, float value) => Data[key] = value.ToString("R", CultureInfo.InvariantCulture);
 		public static void SetString(string key, string value) => Data[key] = value;
-		public static int GetInt(string key, int fallback = 0) => Data.TryGetValue(key, out var s) && int.TryParse(s, NumberStyles.Integer, CultureInfo.InvariantCulture, out var v) ? v : fallback;
 		public static float GetFloat(string key, float fallback = 0) => Data.TryGetValue(key, out var s) && float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out var v) ? v : fallback;
 		public static string GetString(string key, string fallback = "") => Data.TryGetValue(key, out var s) ? s : fallback;
 		public static void DeleteAll() => Data.Clear();

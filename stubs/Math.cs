@@ -11,8 +11,6 @@ namespace UnityEngine
 		public float magnitude => MathF.Sqrt(x * x + y * y);
 		public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
 		public static Vector2 operator *(float d, Vector2 a) => new Vector2(a.x * d, a.y * d);
-		public static Vector2 operator *(Vector2 a, float d) => d * a;
-		public override string ToString() => $"({x:F2}, {y:F2})";
 	}
 
 	public struct Vector3
@@ -125,7 +123,6 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Vector3 point, normal;
-		public float distance;
 		public Collider collider;
 	}
 
@@ -134,7 +131,6 @@ namespace UnityEngine
 		public Vector3 min, max;
 		public Vector3 center => (min + max) / 2;
 		public Vector3 extents => (max - min) / 2;
-		public Vector3 size => max - min;
 		public Bounds(Vector3 center, Vector3 size) { min = center - size / 2; max = center + size / 2; }
 	}
 

@@ -10,7 +10,7 @@ namespace UnityEngine
 		public float length { get; internal set; }
 	}
 
-	public enum AudioRolloffMode { Logarithmic, Linear, Custom }
+	public enum AudioRolloffMode { Logarithmic }
 
 	public class AudioSource : Behaviour
 	{
@@ -119,10 +119,7 @@ namespace UnityEngine.Rendering
 
 namespace UnityEngine.AI
 {
-	public struct NavMeshHit
-	{
-		public Vector3 position;
-	}
+	public struct NavMeshHit { }
 
 	public class NavMeshPath
 	{
@@ -133,17 +130,14 @@ namespace UnityEngine.AI
 	{
 		public const int AllAreas = -1;
 
-		/// <summary>The point over a built surface straight below or above the position, within maxDistance.</summary>
+		/// <summary>Whether a built surface lies straight below or above the position, within maxDistance.</summary>
 		public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
 		{
 			hit = default;
 			foreach (var top in Engine.Live<Unity.AI.Navigation.NavMeshSurface>().SelectMany(s => s.tops))
 				if (top.min.x <= sourcePosition.x && sourcePosition.x <= top.max.x && top.min.z <= sourcePosition.z && sourcePosition.z <= top.max.z
 					&& Mathf.Abs(sourcePosition.y - top.max.y) <= maxDistance)
-				{
-					hit = new NavMeshHit { position = new Vector3(sourcePosition.x, top.max.y, sourcePosition.z) };
 					return true;
-				}
 			return false;
 		}
 	}

@@ -24,7 +24,6 @@ namespace UnityEngine
 		public static bool operator !=(Object a, Object b) => !(a == b);
 		public override bool Equals(object o) => ReferenceEquals(this, o);
 		public override int GetHashCode() => base.GetHashCode();
-		public override string ToString() => name;
 
 		/// <summary>Clones a game object with its children and components; see Engine.Clone.</summary>
 		public static T Instantiate<T>(T original, Transform parent = null) where T : Object => (T)(Object)Engine.Clone((GameObject)(Object)original, parent);
@@ -94,7 +93,7 @@ namespace UnityEngine
 		public GameObject gameObject => go;
 		public Transform transform => go.transform;
 		public string tag => go.tag;
-		public override string name { get => go.name; set => go.name = value; }
+		public override string name => go.name;
 		public T GetComponent<T>() => go.GetComponent<T>();
 		public bool TryGetComponent<T>(out T component) => go.TryGetComponent(out component);
 		public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
@@ -176,7 +175,7 @@ namespace UnityEngine
 			get => parentT is null ? localRotation : parentT.rotation * localRotation;
 			set => localRotation = parentT is null ? value : Quaternion.Inverse(parentT.rotation) * value;
 		}
-		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+		public Vector3 eulerAngles => rotation.eulerAngles;
 		public Vector3 forward => rotation * Vector3.forward;
 		public Vector3 right => rotation * Vector3.right;
 		public Vector3 up => rotation * Vector3.up;

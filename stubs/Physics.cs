@@ -169,7 +169,7 @@ namespace UnityEngine
 				if (axis < 0 || enter > exit || enter > nearest) continue;
 				nearest = enter;
 				var normal = new Vector3(axis == 0 ? -Math.Sign(ray.direction.x) : 0, axis == 1 ? -Math.Sign(ray.direction.y) : 0, axis == 2 ? -Math.Sign(ray.direction.z) : 0);
-				hit = new RaycastHit { point = ray.origin + enter * ray.direction, normal = normal, distance = enter, collider = c };
+				hit = new RaycastHit { point = ray.origin + enter * ray.direction, normal = normal, collider = c };
 			}
 			return hit.collider != null;
 		}
@@ -194,17 +194,12 @@ namespace UnityEngine
 		public static int OverlapBoxNonAlloc(Vector3 center, Vector3 halfExtents, Collider[] results, Quaternion orientation, int layerMask = AllLayers) =>
 			Fill(results, Live(layerMask).Where(c => c.Overlaps(new Bounds(center, 2 * halfExtents))), c => c);
 
-		/// <summary>The swept volume as one box; colliders already inside it at the start count, at distance 0.</summary>
+		/// <summary>The swept volume as one box; colliders already inside it at the start count too.</summary>
 		static int Cast(Vector3 a, Vector3 b, float radius, Vector3 direction, RaycastHit[] results, float maxDistance, int layerMask)
 		{
 			Vector3 r = radius * Vector3.one, step = maxDistance * direction.normalized;
 			var swept = new Bounds { min = Vector3.Min(Vector3.Min(a, b), Vector3.Min(a, b) + step) - r, max = Vector3.Max(Vector3.Max(a, b), Vector3.Max(a, b) + step) + r };
-			var start = new Bounds { min = Vector3.Min(a, b) - r, max = Vector3.Max(a, b) + r };
-			return Fill(results, Live(layerMask).Where(c => c.Overlaps(swept)), c =>
-			{
-				Vector3 point = Closest(a, c.bounds);
-				return new RaycastHit { collider = c, point = point, distance = c.Overlaps(start) ? 0 : Vector3.Distance(point, a) - radius };
-			});
+			return Fill(results, Live(layerMask).Where(c => c.Overlaps(swept)), c => new RaycastHit { collider = c, point = Closest(a, c.bounds) });
 		}
 
 		public static int SphereCastNonAlloc(Vector3 origin, float radius, Vector3 direction, RaycastHit[] results, float maxDistance, int layerMask) =>
