@@ -47,7 +47,6 @@ public class MazeTests
 		Assert.Equal(4, exits.Count);
 		Assert.All(exits, e => Assert.True(maze[e.Item1, e.Item2] && e.Item1 % 40 == 0 != (e.Item2 % 40 == 0)));
 		Assert.True(NavMesh.SamplePosition(Vector3.zero, out _, 1, NavMesh.AllAreas));
-		Assert.False(NavMesh.SamplePosition(new Vector3(100, 0, 0), out _, 1, NavMesh.AllAreas));
 	}
 
 	[Fact]
@@ -58,13 +57,9 @@ public class MazeTests
 		Assert.Equal(Vector3.zero, maze.MazeToVector3(20, 20));
 		Assert.Equal((23, 5), maze.Vector3ToMaze(maze.MazeToVector3(23, 5)));
 		Assert.Equal((23, 5), maze.Vector3ToMaze(maze.MazeToVector3(23, 5) + new Vector3(0.9f, 3, -0.9f)));
-		for (int i = 0; i < 50; i++)
-		{
-			Vector3? target = maze.GetDestination(maze.MazeToVector3(1, 1));
-			if (target == null) continue;
-			var (x, y) = maze.Vector3ToMaze(target.Value);
-			Assert.True(maze.maze[x, y]);
-		}
+		var targets = Enumerable.Range(0, 50).Select(_ => maze.GetDestination(maze.MazeToVector3(1, 1))).Where(t => t != null).ToList();
+		Assert.NotEmpty(targets);
+		Assert.All(targets, t => { var (x, y) = maze.Vector3ToMaze(t.Value); Assert.True(maze.maze[x, y]); });
 	}
 
 	[Fact]

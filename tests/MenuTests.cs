@@ -67,7 +67,7 @@ public class MenuTests
 		Assert.True(SceneLoader.instance.fade.gameObject.activeSelf);
 		Assert.InRange(SceneLoader.instance.fade.color.a, 0.4f, 0.6f);
 		((StatsMenu)Stats.instance).Play();
-		Game.Run("40");
+		Game.Run("80");
 		Assert.Equal(1, Engine.scene);
 		Assert.Equal(GameStates.Playing, Stats.instance.gameState);
 		Assert.False(SceneLoader.instance.fade.gameObject.activeSelf);

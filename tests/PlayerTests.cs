@@ -117,7 +117,7 @@ public class PlayerTests
 	public void DeathSlowsTheAnimationShowsTheEndPanelAndDropsTheCamera()
 	{
 		Start(1);
-		Run("5", "1 R");
+		Run("5 W", "1 R");
 		Assert.Equal(GameStates.Cutscene, Stats.instance.gameState);
 		Assert.Equal("Death", PlayerCamera.instance.transform.Find("TempAudio").GetComponent<AudioSource>().clip.name);
 		Run("10");

@@ -10,15 +10,16 @@ public class WorldTests
 	public void WalkingIntoAnEmitterPicksItUpAndTheRightButtonThrowsOne()
 	{
 		Start(1);
-		int count = Count("emmiter_prf(Clone)");
+		// A clearing's emitter can sit on the centre one.
+		var centre = Engine.Objects.Where(o => o.name == "emmiter_prf(Clone)" && Maze.instance.Vector3ToMaze(o.transform.position) == (20, 20)).ToList();
 		Run("40 W");
 		Assert.Equal(0, P.emmiters);
 		for (int i = 0; i < 80 && P.emmiters == 0; i++) Run("1 S");
-		Assert.Equal(1, P.emmiters);
+		Assert.Equal(centre.Count, P.emmiters);
 		Assert.Equal("EmmiterPickUp", Find("TempAudio").GetComponent<AudioSource>().clip.name);
-		Assert.Equal(count - 1, Count("emmiter_prf(Clone)"));
+		Assert.All(centre, e => Assert.False(e));
 		Run("1 Mouse1");
-		Assert.Equal(0, P.emmiters);
+		Assert.Equal(centre.Count - 1, P.emmiters);
 		var thrown = Engine.Objects.Last(o => o.name == "emmiter_prf(Clone)");
 		Assert.True(thrown.transform.position.y > 1);
 		Run("60");
