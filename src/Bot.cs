@@ -154,12 +154,12 @@ public class Bot : MonoBehaviour
 
     private void Start()
     {
-        // Even after an Idle start the Walk call below always runs, so the bot begins walking.
+        // On a nav mesh the Walk call right after the Idle start makes the bot begin walking.
         if (IsNavMeshAvailable(transform.position, 1))
         {
             ChangeState(BotState.Idle);
+            ChangeState(BotState.Walk);
         }
-        ChangeState(BotState.Walk);
     }
 
     bool IsNavMeshAvailable(Vector3 position, float radius)
@@ -180,7 +180,6 @@ public class Bot : MonoBehaviour
         switch (Stats.instance.gameState)
         {
             case GameStates.Playing:
-            case GameStates.Paused:
                 break;
             default:
                 return;
@@ -373,7 +372,7 @@ public class Bot : MonoBehaviour
     {
         //Nav
         nav.speed = 1f;
-        Vector3 target = Player.instance.transform.position;
+        Vector3 target = warnTarget.transform.position;
         nav.SetDestination(target);
 
         //Reinit

@@ -207,6 +207,7 @@ public class Player : BotTarget
 		// reapplied each step after this.
 		global_speed_Mult = 1f;
 		global_canSprint = true;
+		global_canJump = true;
 		global_fov_Mult = 1f;
 		global_audio_Mult = 1f;
 

@@ -49,6 +49,11 @@ public class PlayerCamera : MonoBehaviour
 		StatsMain.de_Pause += Pause;
 		StatsMain.de_Resume += Resume;
 	}
+	private void OnDestroy()
+	{
+		StatsMain.de_Pause -= Pause;
+		StatsMain.de_Resume -= Resume;
+	}
 	void Start()
 	{
 		// Pitch comes from the camera and yaw from the player body, so the view starts where the

@@ -112,7 +112,7 @@ public class Stats : MonoBehaviour
 		// This also counts down UILayer.ignorInput, so the cooldown only advances while a Stats is
 		// updating.
 		UILayer.NavigateLayers();
-		reverb.SetActive(!reverb.activeInHierarchy);
+		reverb.SetActive(gameState != GameStates.Paused);
 	}
 
 	public virtual void Exit()

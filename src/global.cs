@@ -311,13 +311,15 @@ public class global : MonoBehaviour
         }
     }
     ///DEBUG
-    public static GameObject Grid3D = new GameObject("Grid3D");
+    public static GameObject Grid3D;
     /// <summary>
     /// 21 cells per axis, indexed 0..20 and centred on index 10.
     /// </summary>
     public static GameObject[,,] Grid3Dgo = new GameObject[21, 21, 21];
     public static void DebugGrid3D(Vector3 pos)
     {
+        if (Grid3D == null)
+            Grid3D = new GameObject("Grid3D");
         for (int i = 0; i < Grid3Dgo.GetLength(0); i++)
         {
             for (int j = 0; j < Grid3Dgo.GetLength(1); j++)
@@ -387,7 +389,7 @@ public class global : MonoBehaviour
     public static bool RayScreen()
     {
         Ray ray = PlayerCamera.instance.cam.ScreenPointToRay(Input.mousePosition);
-        if (Physics.Raycast(ray, out RaycastHit hit, ~Player.instance.gameObject.layer))
+        if (Physics.Raycast(ray, out RaycastHit hit, Mathf.Infinity, ~(1 << Player.instance.gameObject.layer)))
         {
             Debug.DrawLine(Player.instance.Cam.transform.position, hit.point, Color.white);
             return true;

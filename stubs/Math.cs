@@ -94,6 +94,7 @@ namespace UnityEngine
 	{
 		public const float Deg2Rad = MathF.PI / 180f;
 		public const float Rad2Deg = 180f / MathF.PI;
+		public const float Infinity = float.PositiveInfinity;
 		public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
 		public static float Abs(float v) => MathF.Abs(v);
 		public static float Pow(float f, float p) => MathF.Pow(f, p);

@@ -159,7 +159,7 @@ public class PlayerTests
 		Assert.Equal(GameStates.Paused, main.gameState);
 		Assert.True(main.darkOverlay_P.activeSelf && Scenes.pause.activeSelf && main.v_worldBlur.activeSelf && Cursor.visible);
 		Assert.Equal(CursorLockMode.None, Cursor.lockState);
-		Assert.False(ambient.isPlaying);
+		Assert.False(ambient.isPlaying || main.reverb.activeSelf);
 		Assert.Equal(0f, PlayerCamera.instance.animatorInHandContainer.speed);
 		Run("5", "1 Escape");
 		Assert.Equal(GameStates.Paused, main.gameState);
@@ -167,7 +167,7 @@ public class PlayerTests
 		Run("5", "1 Escape");
 		Assert.Equal(GameStates.Playing, main.gameState);
 		Assert.False(Scenes.pause.activeSelf || main.darkOverlay_P.activeSelf || main.v_worldBlur.activeSelf || C.rb.isKinematic);
-		Assert.True(ambient.isPlaying);
+		Assert.True(ambient.isPlaying && main.reverb.activeSelf);
 		Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
 		Assert.Equal(velocity, C.rb.linearVelocity);
 	}

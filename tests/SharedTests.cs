@@ -131,6 +131,8 @@ public class SharedTests
 		Assert.Equal(0f, global.AngelUpNormalUnderGo(new Vector3(0, 0, 3)));
 		Assert.Equal(-1f, global.AngelUpNormalUnderGo(new Vector3(500, 0, 500)));
 		Assert.False(global.RayScreen());
+		Run("mouse 0 -100", "2");
+		Assert.True(global.RayScreen());
 		var mark = new GameObject("mark");
 		var mesh = new GameObject("mesh");
 		mesh.transform.parent = mark.transform;

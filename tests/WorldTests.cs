@@ -50,7 +50,9 @@ public class WorldTests
 		bot.transform.position = new Vector3(0, 0, 8);
 		Run("1");
 		Assert.Equal((BotState.Warn, 1f), (bot.state, bot.nav.speed));
-		Assert.Equal(P.transform.position, bot.nav.path.corners.Last());
+		// The centre emitter, found after the player, is the target that it heads to.
+		Assert.IsType<Emmiter>(bot.warnTarget);
+		Assert.Equal(bot.warnTarget.transform.position, bot.nav.path.corners.Last());
 		bot.transform.position = new Vector3(0, 0, 4);
 		Run("1");
 		Assert.Equal((BotState.Danger, 2f), (bot.state, bot.nav.speed));
@@ -70,8 +72,9 @@ public class WorldTests
 		Assert.False(bot.nav.enabled || bot.lidar_ps.emission.enabled || bot.lidar_sound.enabled);
 		Assert.True(bot.rb.isKinematic);
 		Assert.Equal(0f, bot.animator.speed);
+		float lockT = bot.stateLockT;
 		Run("5");
-		Assert.Equal(position, bot.transform.position);
+		Assert.Equal((position, lockT), (bot.transform.position, bot.stateLockT));
 		Run("6", "click Resume", "5");
 		Assert.True(bot.nav.enabled && bot.nav.hasPath && bot.lidar_ps.emission.enabled);
 		Assert.NotEqual(position, bot.transform.position);
