@@ -117,20 +117,20 @@ public class Bot : MonoBehaviour
 
         // Определяем направление к дочерней кости, чтобы реально строить коллайдер по векторам
         Transform child = bone.GetChild(0);
-        Vector3 length = bone.InverseTransformPoint(child.position); // локальное положение дочерней кости
+        Vector3 childPos = bone.InverseTransformPoint(child.position); // локальное положение дочерней кости
 
-        Vector3 direction = length.normalized;
-        float length_L = length.magnitude;
+        Vector3 direction = childPos.normalized;
+        float length = childPos.magnitude;
 
         //Collider
         CapsuleCollider cap = bone.gameObject.AddComponent<CapsuleCollider>();
 
         //Transform
-        cap.center = 0.5f * length;
-        cap.height = length_L;
+        cap.center = 0.5f * childPos;
+        cap.height = length;
         // The radius is a fifth of the length; for a bone 0.5 long the capsule is 0.5 high and 0.1
         // thick.
-        cap.radius = 0.2f * length_L;
+        cap.radius = 0.2f * length;
         cap.direction = GetPrimaryDirectionIndex(direction);
 
 

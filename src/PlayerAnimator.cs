@@ -81,21 +81,21 @@ public class PlayerAnimator : MonoBehaviour
     {
         if ( 0 < time )
         {
-            StartCoroutine( sad() );
+            StartCoroutine( ChangeAfterDelay() );
         }
         else
         {
-            donnn();
+            Change();
         }
 
-        IEnumerator sad()
+        IEnumerator ChangeAfterDelay()
         {
             // The switch is started early by the cross-fade time, so the blend ends right at time.
             yield return new WaitForSeconds( time - crossFade );
-            donnn();
+            Change();
         }
 
-        void donnn()
+        void Change()
         {
             if ( currAnim != name )
             {

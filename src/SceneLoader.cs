@@ -59,9 +59,9 @@ public class SceneLoader : MonoBehaviour
 		// afterwards.
 		while (Time.time <= end)
 		{
-			var rr = (Time.time - start) / delay;
-			AudioListener.volume = Data.globalVolume * (1 - rr);
-			fade.color = new Color(0, 0, 0, rr);
+			var progress = (Time.time - start) / delay;
+			AudioListener.volume = Data.globalVolume * (1 - progress);
+			fade.color = new Color(0, 0, 0, progress);
 			yield return null;
 		}
 		fade.color = Color.black;
