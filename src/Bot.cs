@@ -197,7 +197,7 @@ public class Bot : MonoBehaviour
         // A new state is chosen only after the current one's timer runs out.
         if(stateLockT <= 0f)
         {
-            ChangeState(RandomChangeState());
+            ChangeState(NextState());
         }
 
         //Sphere Checks
@@ -252,7 +252,7 @@ public class Bot : MonoBehaviour
         return false;
     }
 
-    BotState RandomChangeState()
+    BotState NextState()
     {
         switch (state)
         {
@@ -357,7 +357,7 @@ public class Bot : MonoBehaviour
             nav.SetDestination((Vector3)target);
             // The timer covers half the travel time; a path 10 long at speed 0.5 gives 10 seconds
             // before the next choice.
-            stateLockT = 0.5f * global.MavMeshPathLength(nav) / nav.speed;
+            stateLockT = 0.5f * global.NavMeshPathLength(nav) / nav.speed;
 
             Instantiate(Stats.instance.error_prf).transform.position = (Vector3)target;
         }

@@ -45,13 +45,13 @@ public class Stats : MonoBehaviour
 
 	protected virtual void Awake()
 	{
-		AwakeReqiered();
+		AwakeRequired();
 	}
 
 	/// <summary>
 	/// Subclasses call this themselves: StatsMain from Awake and StatsMenu from Start.
 	/// </summary>
-	protected virtual void AwakeReqiered()
+	protected virtual void AwakeRequired()
 	{
 		instance = this;
 		UILayer.instance = UILayer;

@@ -10,7 +10,7 @@ using Unity.AI.Navigation;
 public class StatsMain : Stats
 {
     /// <summary>
-    /// Hides Stats.instance. AwakeReqiered still sets the base field, so both point here.
+    /// Hides Stats.instance. AwakeRequired still sets the base field, so both point here.
     /// </summary>
     public static new StatsMain instance;
     [Header("StatsMain")]
@@ -41,7 +41,7 @@ public class StatsMain : Stats
 
     protected override void Awake()
     {
-        AwakeReqiered();
+        AwakeRequired();
         instance = this;
         v_worldBlur.SetActive(false);
 

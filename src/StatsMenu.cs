@@ -18,7 +18,7 @@ public class StatsMenu : Stats
 
 	protected override void Start()
 	{
-		AwakeReqiered();
+		AwakeRequired();
 		StartRequired();
 
 		instance = this;

@@ -262,7 +262,7 @@ public class global : MonoBehaviour
         return material;
     }
     ///////NAV
-    public static float MavMeshPathLength(NavMeshAgent agent)
+    public static float NavMeshPathLength(NavMeshAgent agent)
     {
         if (!agent.hasPath || agent.path.corners.Length < 2)
             return 0f;
@@ -376,7 +376,7 @@ public class global : MonoBehaviour
 
         Destroy(go.GetComponent<BoxCollider>(), 0);
     }
-    public static float AngelUpNormalUnderGo(Vector3 pos)
+    public static float AngleUpNormalUnderGo(Vector3 pos)
     {
         Ray ray = new Ray(pos + Vector3.up, -Vector3.up);
         if (Physics.Raycast(ray, out RaycastHit hit, 500f))

@@ -128,8 +128,8 @@ public class SharedTests
 	public void SceneHelpersMeasureTurnAndRelayer()
 	{
 		Start(1);
-		Assert.Equal(0f, global.AngelUpNormalUnderGo(new Vector3(0, 0, 3)));
-		Assert.Equal(-1f, global.AngelUpNormalUnderGo(new Vector3(500, 0, 500)));
+		Assert.Equal(0f, global.AngleUpNormalUnderGo(new Vector3(0, 0, 3)));
+		Assert.Equal(-1f, global.AngleUpNormalUnderGo(new Vector3(500, 0, 500)));
 		Assert.False(global.RayScreen());
 		Run("mouse 0 -100", "2");
 		Assert.True(global.RayScreen());
