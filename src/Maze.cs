@@ -36,8 +36,7 @@ public class Maze : MonoBehaviour
         // A second generated grid is overlaid: any cell open there is also opened here when
         // @global.Chance(mazeBlend) passes, which adds extra openings.
         maze = new MazeGenerator().GenerateMaze((int)size.x, (int)size.y, false);
-        var blend = new bool[0, 0];
-        blend = new MazeGenerator().GenerateMaze((int)size.x, (int)size.y, false);
+        var blend = new MazeGenerator().GenerateMaze((int)size.x, (int)size.y, false);
         for (int x = 0; x < maze.GetLength(0); x++)
         {
             for (int y = 0; y < maze.GetLength(1); y++)
@@ -51,7 +50,7 @@ public class Maze : MonoBehaviour
 
         Vector2 point;
 
-        //Размещени¤ проходов
+        //Размещения проходов
         int count = @global.R(2, 5);
         for (int i = 0; i < count; i++)
         {

@@ -156,8 +156,7 @@ public class PlayerController : MonoBehaviour
 
     void FixedUpdate()
     {
-        GameStates gs = StatsMain.instance.gameState;
-        if ( gs != GameStates.Playing )
+        if ( StatsMain.instance.gameState != GameStates.Playing )
             return;
 
         State();

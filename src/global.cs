@@ -110,7 +110,7 @@ public class global : MonoBehaviour
     /// Percent is clamped to 0..100, so 100 is always true and 0 never.
     /// </summary>
     public static bool Chance(int percent)
-    { return ((float)random.Next(100) < System.Math.Clamp(percent, 0, 100)); }
+    { return (random.Next(100) < System.Math.Clamp(percent, 0, 100)); }
     /// <summary>
     /// 100 * R() is a whole number in 0..99, so fractional percents round up in effect: 0.5 passes
     /// as often as 1.
@@ -127,7 +127,7 @@ public class global : MonoBehaviour
     /// 0..99.
     /// </summary>
     public static float R100()
-    { int range = 100; return (random.Next(1, range) - random.Next(0, 101) / (float)101); }
+    { int range = 100; return (random.Next(1, range) - random.Next(0, 101) / 101f); }
     /// <summary>
     /// With range 100 this spans about -99.01..99.01 in steps of 1/10100.
     /// </summary>
