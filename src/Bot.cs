@@ -204,7 +204,7 @@ public class Bot : MonoBehaviour
         collidersCount = Physics.OverlapSphereNonAlloc(transform.position, warnRadius, cols, maskPlayer);
         for (int i = 0; i < collidersCount; i++)
         {
-            BotTarget other = BotTarget.isTarget(cols[i]);
+            BotTarget other = BotTarget.FindTarget(cols[i]);
             if (other != null)
             {
                 //Warn

@@ -27,7 +27,7 @@ public class BotTarget : MonoBehaviour
     /// Looks for BotTarget on the collider, then its parent, then its grandparent. It returns the
     /// nearest match, or null if none of them has one.
     /// </summary>
-    public static BotTarget isTarget(Collider col)
+    public static BotTarget FindTarget(Collider col)
     {
         if (col.TryGetComponent(out BotTarget tg))
         {

@@ -12,7 +12,7 @@ public class BotTrigger : MonoBehaviour
     private void OnTriggerEnter(Collider collider)
     {
         //Search Target component
-        BotTarget target = BotTarget.isTarget(collider);
+        BotTarget target = BotTarget.FindTarget(collider);
 
         if (target == null)
         {
@@ -38,7 +38,7 @@ public class BotTrigger : MonoBehaviour
 
     private void OnTriggerExit(Collider collider)
     {
-        BotTarget target = BotTarget.isTarget(collider);
+        BotTarget target = BotTarget.FindTarget(collider);
 
         if (target == null)
         {

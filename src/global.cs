@@ -173,7 +173,7 @@ public class global : MonoBehaviour
         {
             Data.ImageBuffer.Add(path, image);
             return image;
-        };
+        }
 
         WarningImage(path);
         return Data.ImageBuffer["error"];
@@ -190,7 +190,7 @@ public class global : MonoBehaviour
         {
             WarningImage(path);
             return Data.ImageBuffer["error"];
-        };
+        }
 
         return image;
     }
@@ -210,7 +210,7 @@ public class global : MonoBehaviour
             if (!SoundManager.SoundsBuffer.ContainsKey(path))
                 SoundManager.SoundsBuffer.Add(path, new SoundInfo(sound));
             return sound;
-        };
+        }
 
 
         WarningSound(path);
@@ -224,7 +224,7 @@ public class global : MonoBehaviour
         {
             WarningSound(path);
             return SoundManager.SoundsBuffer["error"].clip;
-        };
+        }
 
 
         return sound;
@@ -244,7 +244,7 @@ public class global : MonoBehaviour
             if (!Data.MaterialBuffer.ContainsKey(path))
                 Data.MaterialBuffer.Add(path, material);
             return material;
-        };
+        }
 
 
         WarningMaterial(path);
@@ -257,7 +257,7 @@ public class global : MonoBehaviour
         {
             WarningMaterial(path);
             return null;
-        };
+        }
 
         return material;
     }
